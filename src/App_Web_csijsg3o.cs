@@ -480,6 +480,8 @@ public class Invoice : System.Web.UI.Page {
                         lblcdate.InnerText = reader["cdate"].ToString();
                         canvasimg.Src = reader["csignature"].ToString();
                         lblinvdate.InnerText = reader["invoicedate"].ToString();
+                        reader.Close();
+                        return;
                     }
                     reader.Close();
                 }
