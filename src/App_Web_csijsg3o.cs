@@ -915,7 +915,7 @@ public class uploadinvoice : System.Web.UI.Page {
     protected void Button2_Click(object sender, EventArgs e) {
         dbcon db = new dbcon();
         db.mycon();
-        if (FileUpload1.PostedFile != null) {
+        if (FileUpload1.HasFile) {
             string fileName = Path.GetFileName(FileUpload1.PostedFile.FileName);
             FileUpload1.SaveAs(HttpContext.Current.Server.MapPath("~/upinvoice/" + fileName));
             MySqlCommand command = new MySqlCommand("Insert into invoiceUpload(invoice) VALUES(@invoice)", db.sql);

@@ -1,0 +1,58 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json;
+using Xunit;
+
+namespace Invoicing.Tests {
+
+    public class ListTests {
+
+        private readonly Site site = Site.SignedIn();
+
+        [Fact]
+        public void ReceiptsListAPayment() {
+            string number = site.NewInvoice("Acme");
+            site.Call("Invoice.aspx/UpdateInvoice", new { invno = number, payamount = "700", dueamount = "500", paydate = "2026-12-21", proname = "Web", projname = "Shop site", recsign = "images/staffR.png", recCussign = "images/custR.png" });
+            string page = site.Page("Receipt.aspx");
+            Assert.Contains("<td>" + number + "</td>\n                        <td>2026-12-21</td>", page.Replace("\r", ""));
+            Assert.Contains("src=\"images/custR.png\"", page);
+        }
+
+        [Fact]
+        public void SalesListEachInvoiceWithItsLink() {
+            string number = site.NewInvoice("Acme");
+            Assert.Contains("<a href=\"Invoice.aspx?ID=" + number + "\">" + number + "</a>", site.Page("sales.aspx"));
+        }
+
+        private HttpResponseMessage Upload(string name, string content) {
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            form.Add(new StringContent("Upload"), "Button2");
+            ByteArrayContent file = new ByteArrayContent(Encoding.UTF8.GetBytes(content));
+            file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"FileUpload1\"", FileName = "\"" + name + "\"" };
+            form.Add(file);
+            return site.PostBack("uploadinvoice.aspx", form);
+        }
+
+        private int UploadCount() {
+            return site.Call("Invoice.aspx/UploadInvoiceImage", new { }).GetArrayLength();
+        }
+
+        [Fact]
+        public void UploadedFileIsStoredAndListed() {
+            string name = "inv-" + Guid.NewGuid().ToString("N") + ".txt";
+            Assert.Equal(HttpStatusCode.OK, Upload(name, "an invoice").StatusCode);
+            Assert.Equal("an invoice", site.Page("upinvoice/" + name));
+            Assert.Contains("\"invoice\":\"" + name + "\"", site.Post("Invoice.aspx/UploadInvoiceImage", new { }).Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void UploadWithNoFileRecordsNothing() {
+            int before = UploadCount();
+            Assert.Equal(HttpStatusCode.OK, Upload("", "").StatusCode);
+            Assert.Equal(before, UploadCount());
+        }
+    }
+}
