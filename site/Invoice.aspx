@@ -51,7 +51,7 @@
         <p class="new"><button type="button" onclick="saveInvoice()">Save invoice</button></p>
         <div class="pay">
             <h2>Record a payment</h2>
-            <p>Paid: <input id="txtpaid" oninput="due('txtpaid', 'txtpaydue')" /> Due: <input id="txtpaydue" /> Pay date: <input id="txtpaydate" type="date" /></p>
+            <p>Paid: <input id="txtpaid" oninput="due('txtpaid', 'txtpaydue')" /> Due: <span id="txtpaydue"></span> Pay date: <input id="txtpaydate" type="date" /></p>
             <p>Staff: <canvas id="padpaystaff" width="300" height="120"></canvas> <img id="staffsig" runat="server" alt="" /></p>
             <p>Customer: <canvas id="padpaycust" width="300" height="120"></canvas> <img id="cussig" runat="server" alt="" /></p>
             <p><button type="button" onclick="recordPayment()">Record payment</button></p>
@@ -81,7 +81,7 @@
 
         function due(paidId, dueId) {
             var left = (Number(text("lblprice")) || 0) - (Number(value(paidId)) || 0);
-            if (el(dueId).tagName == "INPUT") { el(dueId).value = left; } else { el(dueId).textContent = left; }
+            el(dueId).textContent = left;
         }
 
         // A signature pad: draws with the mouse, a finger or a pen.
@@ -97,6 +97,15 @@
             return call("UploadImage", { imageData: el(padId).toDataURL("image/png").split(",")[1], chos: chos, invoi: invoi });
         }
 
+        // Saves the staff's and the customer's pads, shows the saved images, and answers both paths.
+        function sign(staffPad, custPad, invoi, staffImg, custImg) {
+            return Promise.all([upload(staffPad, "save", invoi), upload(custPad, "cust", invoi)]).then(function (paths) {
+                el(staffImg).src = paths[0];
+                el(custImg).src = paths[1];
+                return paths;
+            });
+        }
+
         function pickTemplate() {
             call("GetTemplateData", { templatename: value("ddltemplate") }).then(function (t) {
                 el("txtpro").value = t.ProjectName || "";
@@ -107,18 +116,14 @@
         }
 
         function saveInvoice() {
-            var invoi = text("lblinv"), ssign, csign;
-            upload("padstaff", "save", invoi).then(function (path) {
-                ssign = el("canvasimg1").src = path;
-                return upload("padcust", "cust", invoi);
-            }).then(function (path) {
-                csign = el("canvasimg").src = path;
+            var invoi = text("lblinv");
+            sign("padstaff", "padcust", invoi, "canvasimg1", "canvasimg").then(function (paths) {
                 return call("InsertInvoice", {
                     invno: invoi, invdate: text("lblinvdate"), prefor: value("txtpre"), proname: value("txtpro"),
                     prod: value("txtproduct"), prodes: value("txtdec"), price: text("lblprice"),
                     payamount: value("txtpay"), dueamount: text("txtdue"),
-                    sname: value("txtsname"), snri: value("txtsnri"), scontno: value("txtsno"), sdate: value("txtsdate"), ssign: ssign,
-                    cname: value("txtcname"), cnri: value("txtcnri"), ccontno: value("txtcno"), cdate: value("txtcdate"), csign: csign
+                    sname: value("txtsname"), snri: value("txtsnri"), scontno: value("txtsno"), sdate: value("txtsdate"), ssign: paths[0],
+                    cname: value("txtcname"), cnri: value("txtcnri"), ccontno: value("txtcno"), cdate: value("txtcdate"), csign: paths[1]
                 });
             }).then(function (answer) {
                 if (answer.indexOf("FENSAREN-INV-") == 0) {
@@ -147,15 +152,11 @@
         }
 
         function recordPayment() {
-            var invno = text("lblinv"), invoi = invno + "-pay" + Date.now(), recsign;
-            upload("padpaystaff", "save", invoi).then(function (path) {
-                recsign = el("staffsig").src = path;
-                return upload("padpaycust", "cust", invoi);
-            }).then(function (path) {
-                el("cussig").src = path;
+            var invno = text("lblinv");
+            sign("padpaystaff", "padpaycust", invno + "-pay" + Date.now(), "staffsig", "cussig").then(function (paths) {
                 return call("UpdateInvoice", {
-                    invno: invno, payamount: value("txtpaid"), dueamount: value("txtpaydue"), paydate: value("txtpaydate"),
-                    proname: text("lblproduct"), projname: text("lblpro"), recsign: recsign, recCussign: path
+                    invno: invno, payamount: value("txtpaid"), dueamount: text("txtpaydue"), paydate: value("txtpaydate"),
+                    proname: text("lblproduct"), projname: text("lblpro"), recsign: paths[0], recCussign: paths[1]
                 });
             }).then(function (answer) {
                 search(invno, answer == "true" ? "The invoice is updated." : "The invoice was not updated.");
