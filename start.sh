@@ -5,6 +5,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
+FCGI=127.0.0.1:$((PORT + 1))
 RUN=${RUN_DIR:-/tmp/invoicing}
 SITE=$PWD/site
 mkdir -p "$RUN" "$SITE/images" "$SITE/upinvoice"
@@ -20,7 +21,7 @@ dotnet build src/Invoicing.csproj -nologo -v q
 [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
 [ -f "$RUN/fcgi.pid" ] && kill "$(cat "$RUN/fcgi.pid")" 2>/dev/null || true
 sleep 1
-nohup fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:$((PORT + 1)) > "$RUN/fcgi.log" 2>&1 &
+nohup fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:$FCGI > "$RUN/fcgi.log" 2>&1 &
 echo $! > "$RUN/fcgi.pid"
 cat > "$RUN/nginx.conf" <<CONF
 pid $RUN/nginx.pid;
@@ -34,7 +35,7 @@ http {
         root $SITE;
         index Default.aspx;
         location / {
-            fastcgi_pass 127.0.0.1:$((PORT + 1));
+            fastcgi_pass $FCGI;
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -36,8 +37,8 @@ namespace Invoicing.Tests {
             return site.PostBack("uploadinvoice.aspx", form);
         }
 
-        private int UploadCount() {
-            return site.Call("Invoice.aspx/UploadInvoiceImage", new { }).GetArrayLength();
+        private JsonElement Uploads() {
+            return site.Call("Invoice.aspx/UploadInvoiceImage", new { });
         }
 
         [Fact]
@@ -45,14 +46,14 @@ namespace Invoicing.Tests {
             string name = "inv-" + Guid.NewGuid().ToString("N") + ".txt";
             Assert.Equal(HttpStatusCode.OK, Upload(name, "an invoice").StatusCode);
             Assert.Equal("an invoice", site.Page("upinvoice/" + name));
-            Assert.Contains("\"invoice\":\"" + name + "\"", site.Post("Invoice.aspx/UploadInvoiceImage", new { }).Content.ReadAsStringAsync().Result);
+            Assert.Contains(name, Uploads().EnumerateArray().Select(file => file.GetProperty("invoice").GetString()));
         }
 
         [Fact]
         public void UploadWithNoFileRecordsNothing() {
-            int before = UploadCount();
+            int before = Uploads().GetArrayLength();
             Assert.Equal(HttpStatusCode.OK, Upload("", "").StatusCode);
-            Assert.Equal(before, UploadCount());
+            Assert.Equal(before, Uploads().GetArrayLength());
         }
     }
 }
