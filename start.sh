@@ -34,6 +34,10 @@ http {
         listen 127.0.0.1:$PORT;
         root $SITE;
         index Default.aspx;
+        # Uploaded files are only ever sent back as they are, never run.
+        location /upinvoice/ {
+            include /etc/nginx/mime.types;
+        }
         location / {
             fastcgi_pass $FCGI;
             include /etc/nginx/fastcgi_params;

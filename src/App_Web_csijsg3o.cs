@@ -510,6 +510,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static List<ClsTemp> GetTemplate() {
+        CheckLogin();
         List<ClsTemp> templates = new List<ClsTemp>();
         ClsTemp template = new ClsTemp();
         template.Tempname = "Select-Template";
@@ -530,6 +531,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static ClsTemp GetTemplateData(string templatename) {
+        CheckLogin();
         ClsTemp template = new ClsTemp();
         dbcon db = new dbcon();
         db.mycon();
@@ -546,6 +548,12 @@ public class Invoice : System.Web.UI.Page {
         return template;
     }
 
+    private static void CheckLogin() {
+        if (HttpContext.Current.Session["orgUsername"] == null) {
+            throw new UnauthorizedAccessException("Please sign in.");
+        }
+    }
+
     private static string MapImagePath(string imagePath) {
         string baseDir = Path.GetFullPath(HttpContext.Current.Server.MapPath("images")).TrimEnd(Path.DirectorySeparatorChar);
         string fullPath = Path.GetFullPath(HttpContext.Current.Server.MapPath(imagePath));
@@ -557,6 +565,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static string UploadImage(string imageData, string chos, string invoi) {
+        CheckLogin();
         string imagePath = string.Empty;
         if (chos == "save") {
             imagePath = "images/staff" + invoi + ".png";
@@ -584,6 +593,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static string InsertInvoice(string invno, string invdate, string prefor, string proname, string prod, string prodes, string price, string payamount, string dueamount, string sname, string snri, string scontno, string sdate, string ssign, string cname, string cnri, string ccontno, string cdate, string csign) {
+        CheckLogin();
         string result;
         try {
             dbcon db = new dbcon();
@@ -640,6 +650,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static string UpdateInvoice(string invno, string payamount, string dueamount, string paydate, string proname, string projname, string recsign, string recCussign) {
+        CheckLogin();
         dbcon db = new dbcon();
         string result = string.Empty;
         db.mycon();
@@ -657,8 +668,8 @@ public class Invoice : System.Web.UI.Page {
         receiptCommand.Parameters.AddWithValue("@signature", recsign);
         receiptCommand.Parameters.AddWithValue("@cussignature", recCussign);
         int rows = updateCommand.ExecuteNonQuery();
-        receiptCommand.ExecuteNonQuery();
         if (rows == 1) {
+            receiptCommand.ExecuteNonQuery();
             result = "true";
         } else {
             result = "false";
@@ -668,6 +679,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static List<invoiceform> Searchinv(string SearchInv) {
+        CheckLogin();
         List<invoiceform> invoices = new List<invoiceform>();
         dbcon db = new dbcon();
         db.mycon();
@@ -702,6 +714,7 @@ public class Invoice : System.Web.UI.Page {
 
     [WebMethod]
     public static List<invoiceup> UploadInvoiceImage() {
+        CheckLogin();
         List<invoiceup> uploads = new List<invoiceup>();
         dbcon db = new dbcon();
         db.mycon();
@@ -904,7 +917,7 @@ public class uploadinvoice : System.Web.UI.Page {
     }
 
     protected void Page_Load(object sender, EventArgs e) {
-        if (!IsPostBack) {
+        if (!IsPostBack || this.Page.Session["orgUsername"] == null) {
             if (this.Page.Session["orgUsername"] != null) {
                 return;
             }

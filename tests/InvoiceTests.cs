@@ -80,8 +80,22 @@ namespace Invoicing.Tests {
         }
 
         [Fact]
+        public void PageMethodsRefuseAVisitorWhoIsNotSignedIn() {
+            string number = site.NewInvoice("Acme");
+            Site visitor = new Site();
+            Assert.Contains("Please sign in.", Assert.ThrowsAny<Exception>(() => visitor.NewInvoice("Bolt")).Message);
+            Assert.Contains("Please sign in.", Assert.ThrowsAny<Exception>(() => visitor.Call("Invoice.aspx/Searchinv", new { SearchInv = number })).Message);
+            Assert.Contains("Please sign in.", Assert.ThrowsAny<Exception>(() => visitor.Call("Invoice.aspx/UploadImage", new { imageData = Png, chos = "save", invoi = "T-3" })).Message);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("images/staffT-3.png").StatusCode);
+            object payment = new { invno = number, payamount = "700", dueamount = "500", paydate = "2026-12-20", proname = "Web", projname = "Shop site", recsign = "", recCussign = "" };
+            Assert.Contains("Please sign in.", Assert.ThrowsAny<Exception>(() => visitor.Call("Invoice.aspx/UpdateInvoice", payment)).Message);
+            Assert.Equal("1000", site.Call("Invoice.aspx/Searchinv", new { SearchInv = number })[0].GetProperty("dueamount").GetString());
+        }
+
+        [Fact]
         public void ConnectionsAreClosedAfterEachRequest() {
-            for (int i = 0; i < 150; i++) {
+            for (int i = 0; i < 100; i++) {
+                site.Page("Invoice.aspx?ID=FENSAREN-INV-0");
                 site.Call("Invoice.aspx/Searchinv", new { SearchInv = "FENSAREN-INV-0" });
             }
         }

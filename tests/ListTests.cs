@@ -28,13 +28,13 @@ namespace Invoicing.Tests {
             Assert.Contains("<a href=\"Invoice.aspx?ID=" + number + "\">" + number + "</a>", site.Page("sales.aspx"));
         }
 
-        private HttpResponseMessage Upload(string name, string content) {
+        private HttpResponseMessage Upload(string name, string content, Site poster) {
             MultipartFormDataContent form = new MultipartFormDataContent();
             form.Add(new StringContent("Upload"), "Button2");
             ByteArrayContent file = new ByteArrayContent(Encoding.UTF8.GetBytes(content));
             file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"FileUpload1\"", FileName = "\"" + name + "\"" };
             form.Add(file);
-            return site.PostBack("uploadinvoice.aspx", form);
+            return poster.PostBack("uploadinvoice.aspx", form, site);
         }
 
         private JsonElement Uploads() {
@@ -43,17 +43,20 @@ namespace Invoicing.Tests {
 
         [Fact]
         public void UploadedFileIsStoredAndListed() {
-            string name = "inv-" + Guid.NewGuid().ToString("N") + ".txt";
-            Assert.Equal(HttpStatusCode.OK, Upload(name, "an invoice").StatusCode);
-            Assert.Equal("an invoice", site.Page("upinvoice/" + name));
+            string name = "inv-" + Guid.NewGuid().ToString("N") + ".aspx";
+            Assert.Equal(HttpStatusCode.OK, Upload(name, "an invoice <%= 6 * 7 %>", site).StatusCode);
+            Assert.Equal("an invoice <%= 6 * 7 %>", site.Page("upinvoice/" + name));
             Assert.Contains(name, Uploads().EnumerateArray().Select(file => file.GetProperty("invoice").GetString()));
         }
 
         [Fact]
-        public void UploadWithNoFileRecordsNothing() {
+        public void UploadWithNoFileOrNoSignInRecordsNothing() {
             int before = Uploads().GetArrayLength();
-            Assert.Equal(HttpStatusCode.OK, Upload("", "").StatusCode);
+            Assert.Equal(HttpStatusCode.OK, Upload("", "", site).StatusCode);
+            string name = "inv-" + Guid.NewGuid().ToString("N") + ".txt";
+            Assert.Equal(HttpStatusCode.Found, Upload(name, "an invoice", new Site()).StatusCode);
             Assert.Equal(before, Uploads().GetArrayLength());
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("upinvoice/" + name).StatusCode);
         }
     }
 }

@@ -45,10 +45,10 @@ namespace Invoicing.Tests {
             return JsonDocument.Parse(text).RootElement.GetProperty("d").Clone();
         }
 
-        // Posts a page back as its form would, with its hidden fields (view state, event validation) and the given ones.
-        public HttpResponseMessage PostBack(string path, MultipartFormDataContent form) {
+        // Posts a page back as its form would, with its hidden fields (view state, event validation, as the page showed them to fieldsFrom) and the given ones.
+        public HttpResponseMessage PostBack(string path, MultipartFormDataContent form, Site fieldsFrom = null) {
             HashSet<string> given = new HashSet<string>(form.Select(part => part.Headers.ContentDisposition.Name.Trim('"')));
-            foreach (Match hidden in Regex.Matches(Page(path), "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"")) {
+            foreach (Match hidden in Regex.Matches((fieldsFrom ?? this).Page(path), "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"")) {
                 if (!given.Contains(hidden.Groups[1].Value)) {
                     form.Add(new StringContent(WebUtility.HtmlDecode(hidden.Groups[2].Value)), hidden.Groups[1].Value);
                 }
