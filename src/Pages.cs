@@ -98,8 +98,8 @@ public class login : System.Web.UI.Page {
 ///</remarks>
 public class Invoice : System.Web.UI.Page {
 
-    private int ss;
-    private List<string> data = new List<string>();
+    private int lastNumber;
+    private List<string> invoiceNumbers = new List<string>();
     
     /// <summary>
     ///Button1 控件。
@@ -490,14 +490,14 @@ public class Invoice : System.Web.UI.Page {
                 MySqlCommand listCommand = new MySqlCommand("select * from invoice ", listDb.sql);
                 MySqlDataReader listReader = listCommand.ExecuteReader();
                 while (listReader.Read()) {
-                    data.Add(listReader["invoiceno"].ToString());
+                    invoiceNumbers.Add(listReader["invoiceno"].ToString());
                 }
-                if (data.Count > 0) {
-                    data.Sort(CompareInvoiceNumbers);
-                    string lastInvoice = data.Last();
+                if (invoiceNumbers.Count > 0) {
+                    invoiceNumbers.Sort(CompareInvoiceNumbers);
+                    string lastInvoice = invoiceNumbers.Last();
                     string[] parts = lastInvoice.Split('-');
-                    ss = Convert.ToInt32(parts[2].ToString());
-                    lblinv.InnerText = "FENSAREN-INV-00" + Convert.ToString(ss + 1);
+                    lastNumber = Convert.ToInt32(parts[2].ToString());
+                    lblinv.InnerText = "FENSAREN-INV-00" + Convert.ToString(lastNumber + 1);
                 } else {
                     lblinv.InnerText = "FENSAREN-INV-00256";
                 }
