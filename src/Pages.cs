@@ -496,7 +496,7 @@ public class Invoice : System.Web.UI.Page {
                     invoiceNumbers.Sort(CompareInvoiceNumbers);
                     string lastInvoice = invoiceNumbers.Last();
                     string[] parts = lastInvoice.Split('-');
-                    lastNumber = Convert.ToInt32(parts[2].ToString());
+                    lastNumber = Convert.ToInt32(parts[2]);
                     lblinv.InnerText = "FENSAREN-INV-00" + Convert.ToString(lastNumber + 1);
                 } else {
                     lblinv.InnerText = "FENSAREN-INV-00256";
@@ -526,7 +526,7 @@ public class Invoice : System.Web.UI.Page {
             template.tempid = reader["TempID"].ToString();
             templates.Add(template);
         }
-        return templates.ToList();
+        return templates;
     }
 
     [WebMethod]
@@ -608,13 +608,12 @@ public class Invoice : System.Web.UI.Page {
                 invoiceNumbers.Sort(CompareInvoiceNumbers);
                 string lastInvoice = invoiceNumbers.Last();
                 string[] parts = lastInvoice.Split('-');
-                int lastNumber = Convert.ToInt32(parts[2].ToString());
+                int lastNumber = Convert.ToInt32(parts[2]);
                 invno = "FENSAREN-INV-00" + Convert.ToString(lastNumber + 1);
             } else {
                 invno = "FENSAREN-INV-00256";
             }
             reader.Close();
-            string status = string.Empty;
             MySqlCommand insertCommand = new MySqlCommand("insert into invoice(Invoiceno, invoicedate, PrepareFor, Projectname, Product ,productDes, price, payamount, dueamount, sname, snri, scontactno, sdate, ssignature, cname, cnri, ccontactno, cdate, csignature) VALUES(@Invoiceno, @invoicedate, @PrepareFor, @Projectname, @Product, @productDes, @price, @payamount, @dueamount, @sname, @snri, @scontactno, @sdate, @ssignature, @cname, @cnri, @ccontactno, @cdate, @csignature)", db.sql);
             insertCommand.Parameters.AddWithValue("@Invoiceno", invno);
             insertCommand.Parameters.AddWithValue("@invoicedate", invdate);
@@ -637,13 +636,12 @@ public class Invoice : System.Web.UI.Page {
             insertCommand.Parameters.AddWithValue("@csignature", csign);
             int rows = insertCommand.ExecuteNonQuery();
             if (rows == 1) {
-                status = invno;
+                result = invno;
             } else {
-                status = "false";
+                result = "false";
             }
-            result = status;
         } catch (Exception ex) {
-            result = ex.Message.ToString();
+            result = ex.Message;
         }
         return result;
     }
@@ -709,7 +707,7 @@ public class Invoice : System.Web.UI.Page {
             item.invoicedate = reader["invoicedate"].ToString();
             invoices.Add(item);
         }
-        return invoices.ToList();
+        return invoices;
     }
 
     [WebMethod]
@@ -725,7 +723,7 @@ public class Invoice : System.Web.UI.Page {
             item.invoice = reader["invoice"].ToString();
             uploads.Add(item);
         }
-        return uploads.ToList();
+        return uploads;
     }
 
     protected void Button1_Click(object sender, EventArgs e) {
